@@ -66,12 +66,17 @@ namespace KGnWgrupBD
         }
 
         /// <summary>
-        /// Replaces com with a new channel each call and keeps the arguments for later reconnects.
+        /// Replaces com with a new channel each call, aborting the previous one, and keeps the
+        /// arguments for later reconnects.
         /// </summary>
         public void Set_Appserver(string valueA, string valueB) 
         {            
             g_valueA = valueA;
             g_valueB = valueB;
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<IKGnWgrupWCF>(valueA, valueB).Channel;            
         }
 
