@@ -503,8 +503,7 @@ namespace KGnWgrupBD
             try
             {
                 object[] arData = (object[])pDataIN;
-                int i = com.GenerarRMT(arData);
-                return i;
+                return com.GenerarRMT(arData);
             }
             catch (FaultException faultEx)
             {
